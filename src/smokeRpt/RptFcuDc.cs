@@ -88,6 +88,7 @@ namespace smokeRpt
                 _SIZE4 = XMID(xml, "SIZE4");
                 _SIZE5 = XMID(xml, "SIZE5");
                 _DISCLAIMER = XMID(xml, "DISCLAIMER");
+                _TABLE_TITLE1 = XMID(xml, "TABLE_TITLE1");
                 _FOOT = XMID(xml, "FOOT");
                 _TC = XMID(xml, "tc");
                 _TR = XMID(xml, "tr");
@@ -468,7 +469,7 @@ namespace smokeRpt
                 string fixefix = mathNode != null ? "" : "<w:tblLayout w:type=\"fixed\"/>";
 
 
-                String xml = "<w:tbl>" + GetTemplate(_tblPr, fixefix, "@autofix@");
+                String xml = "<w:tbl>" + GetTemplate(_tblPr, fixefix, "@autofix@", string.Empty, "@lines@");
 
                 // 单元格宽度
                 int weight = 0;
@@ -561,7 +562,7 @@ namespace smokeRpt
                     finalcolsize[c] = width;
                 }
 
-                String xml = "<w:tbl>" + GetTemplate(_tblPr, fixefix, "@autofix@");
+                String xml = "<w:tbl>" + GetTemplate(_tblPr, fixefix, "@autofix@", string.Empty, "@lines@");
 
                 // 更表格宽度
                 xml += ApptblGrid(finalcolsize);
@@ -609,7 +610,8 @@ namespace smokeRpt
                 map.Add("blod", fontstyle);
                 map.Add("text", cell.text);
                 map.Add("autofix", autofix);
-
+                map.Add("merge", cell.merge);
+                map.Add("gridSpan", cell.gridSpan);
 
                 szCell = GetTemplate(_TC, map);
             }

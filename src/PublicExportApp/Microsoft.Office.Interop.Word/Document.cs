@@ -109,4 +109,34 @@ namespace Microsoft.Office.Interop.Word {
                                  [In, Optional, DefaultParameterValue(false)] bool UseISO19005_1, 
                                  [In, Optional] [MarshalAs(UnmanagedType.Struct)] ref object FixedFormatExtClassPtr);
     }
+    
+    [ComImport]
+    [DefaultMemberAttribute("Name")]
+    [TypeIdentifierAttribute()]
+    [GuidAttribute("0002096B-0000-0000-C000-000000000046")]
+    public interface Document : _Document {
+    }
+    
+    [ComImport]
+    [DefaultMemberAttribute("Name")]
+    [TypeIdentifierAttribute()]
+    [InterfaceTypeAttribute(ComInterfaceType.InterfaceIsIDispatch)]
+    [GuidAttribute("00020970-0000-0000-C000-000000000046")]
+    public interface _Application {
+        
+        [DispIdAttribute(6)]
+        Documents Documents { [return: MarshalAs(UnmanagedType.Interface)] get; }
+        
+        [DispIdAttribute(1105)]
+        void Quit([In, Optional] [MarshalAs(UnmanagedType.Struct)] ref object SaveChanges, 
+                  [In, Optional] [MarshalAs(UnmanagedType.Struct)] ref object OriginalFormat, 
+                  [In, Optional] [MarshalAs(UnmanagedType.Struct)] ref object RouteDocument);
+    }
+    
+    [ComImport]
+    [TypeIdentifierAttribute()]
+    [GuidAttribute("00020970-0000-0000-C000-000000000046")]
+    [CoClass(typeof(ApplicationClass))]
+    public interface Application : _Application {
+    }
 }

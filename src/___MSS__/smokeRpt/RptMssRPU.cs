@@ -40,52 +40,6 @@ namespace smokeRpt
         string _CELL_PIC = string.Empty;
         string _picture = string.Empty;
         #endregion
-        string GetAttribute(XmlNode node, string szAttr, string szDefaultValue = "")
-        {
-            try
-            {
-                XmlAttribute att = node.Attributes[szAttr];
-                if (att == null)
-                {
-                    return szDefaultValue;
-                }
-                else if (att.Value == null)
-                {
-                    return szDefaultValue;
-                }
-                else
-                {
-                    return att.Value;
-                }
-            }
-            catch (Exception)
-            {
-                return szDefaultValue;
-            }
-        }
-        int GetAttributeI(XmlNode node, string szAttr, int nDefaultVlaue)
-        {
-            try
-            {
-                return int.Parse(GetAttribute(node, szAttr));
-            }
-            catch (Exception)
-            {
-                return nDefaultVlaue;
-            }
-        }
-        double GetAttributeD(XmlNode node, string szAttr, double dDefaultVlaue)
-        {
-            try
-            {
-                return double.Parse(GetAttribute(node, szAttr));
-            }
-            catch (Exception)
-            {
-                return dDefaultVlaue;
-            }
-        }
-
         //Init values from template.
         private bool InitValue()
         {
