@@ -294,14 +294,20 @@ namespace PublicExportApp.Tests
             Assert.DoesNotContain("footerReference", doc);
         }
 
-        [Fact]
-        public void SmokeReportAsPdf()
+        // the .docx beside the PDF, as Program writes it for types 12 and 21, then Word's PDF of it
+        static string AsPdf(Action<string> makeDocx)
         {
             string pdf = NewFile(".pdf");
             string docx = Path.GetDirectoryName(pdf) + "\\" + Path.GetFileNameWithoutExtension(pdf) + ".docx";
-            Hdy(HdyInput.Replace("{header}", "1").Replace("{division}", string.Empty), docx);
+            makeDocx(docx);
             Assert.True(RptBase.WordToPDF(docx, pdf));
-            string text = PdfText(pdf);
+            return PdfText(pdf);
+        }
+
+        [Fact]
+        public void SmokeReportAsPdf()
+        {
+            string text = AsPdf(docx => Hdy(HdyInput.Replace("{header}", "1").Replace("{division}", string.Empty), docx));
             Assert.Contains("机械加压送风量计算汇总", text);
             Assert.Contains("合用前室", text);
         }
@@ -309,11 +315,7 @@ namespace PublicExportApp.Tests
         [Fact]
         public void FcuReportAsPdf()
         {
-            string pdf = NewFile(".pdf");
-            string docx = Path.GetDirectoryName(pdf) + "\\" + Path.GetFileNameWithoutExtension(pdf) + ".docx";
-            Fcu(FcuInput.Replace("{21}", Cells(1, 3, 2, "In")), docx);
-            Assert.True(RptBase.WordToPDF(docx, pdf));
-            string text = PdfText(pdf);
+            string text = AsPdf(docx => Fcu(FcuInput.Replace("{21}", Cells(1, 3, 2, "In")), docx));
             Assert.Contains("FCU REPORT", text);
             Assert.Contains("Right half", text);
         }
