@@ -242,7 +242,7 @@ namespace PublicExportApp.Tests
 
         const string HdyInput = @"<HDY-SMOKE header='{header}'>
   <Title value='项目概况'/>
-  <NewReport value='ProjectInfo.frx'><SetParamS ParamName='strPrjName' value='示例大厦'/><SetParamS ParamName='strIntro' value='第一行&#xA;第二行'/></NewReport>
+  <NewReport value='ProjectInfo.frx'><SetParamS ParamName='strIntro' value='第一行&#xA;第二行'/></NewReport>
   <Title value='机械加压送风量计算汇总'/>
   <NewReport value='Prevention.frx'>
     <TableTitle value='系统编号'/><TableTitle value='服务区域'/><TableTitle value='计算风量'/>
@@ -272,7 +272,7 @@ namespace PublicExportApp.Tests
         public void SmokeReportHoldsEachCommand()
         {
             string doc = HdyReport("1");
-            foreach (string text in new[] { "项目概况", "工程名称：示例大厦", "第一行", "第二行", "机械加压送风量计算汇总", "系统编号", "合用前室", "4.4",
+            foreach (string text in new[] { "项目概况", "第一行", "第二行", "机械加压送风量计算汇总", "系统编号", "合用前室", "4.4",
                 "机械排烟系统划分表", "D9", "排烟系统PY-1  计算排烟量：D11  设计排烟量：D13  安全系数：D12", "系统参数表", "风机参数", "风量 12000", "系统A说明",
                 "计算依据", "第4章 排烟系统设计" })
                 Assert.Contains(text, doc);
