@@ -19,7 +19,7 @@ namespace smokeRpt
             {
                 exportType = int.Parse(args[0]);
                 xmlFile = args[1];
-                tmpDocFile = args[2];
+                tmpDocFile = Path.GetFullPath(args[2]);
                 if (File.Exists(tmpDocFile))
                     File.Delete(tmpDocFile);
 

@@ -8,12 +8,16 @@ namespace smokeRpt
     {
         public static void UnZipFile(string zipFile, string dir)
         {
+            // 条目只能解压到dir之内（\与/都是分隔符）
+            string root = Path.GetFullPath(dir.Replace('\\', '/')).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             using (ZipInputStream zip = new ZipInputStream(File.OpenRead(zipFile)))
             {
                 ZipEntry entry;
                 while ((entry = zip.GetNextEntry()) != null)
                 {
                     string target = Path.Combine(dir, entry.Name);
+                    if (!Path.GetFullPath(target.Replace('\\', '/')).StartsWith(root))
+                        throw new InvalidDataException("压缩包中的路径不在目录内：" + entry.Name);
                     Directory.CreateDirectory(entry.IsDirectory ? target : Path.GetDirectoryName(target));
                     if (entry.IsFile)
                     {

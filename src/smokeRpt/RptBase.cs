@@ -183,20 +183,28 @@ namespace smokeRpt
         // 用Word将docx另存为pdf
         public static bool WordToPDF(string docx, string pdf)
         {
+            Microsoft.Office.Interop.Word.Application word = null;
+            Document doc = null;
             try
             {
-                Microsoft.Office.Interop.Word.Application word = new Microsoft.Office.Interop.Word.Application();
+                word = new Microsoft.Office.Interop.Word.Application();
                 object file = docx;
-                Document doc = word.Documents.Open(ref file);
+                doc = word.Documents.Open(ref file);
                 doc.ExportAsFixedFormat(pdf, WdExportFormat.wdExportFormatPDF);
-                doc.Close();
-                word.Quit();
                 return true;
             }
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
                 return false;
+            }
+            finally
+            {
+                // 出错时也关闭文档并退出Word
+                if (doc != null)
+                    doc.Close();
+                if (word != null)
+                    word.Quit();
             }
         }
     }

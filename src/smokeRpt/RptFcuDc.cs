@@ -66,6 +66,9 @@ namespace smokeRpt
             try
             {
                 _Pictures.Clear();
+                aligns.Clear();
+                m_FontStyleMap.Clear();
+                _PicSizes.Clear();
 
                 // 读取文档结构体
                 // path + templateXmlpath 文档结构模板XML
@@ -161,6 +164,7 @@ namespace smokeRpt
             }
             catch (Exception e)
             {
+                MessageBox.Show(e.Message);
                 return false;
             }
         }
@@ -342,7 +346,8 @@ namespace smokeRpt
             }
             catch (Exception e)
             {
-                MessageBox.Show(e.Message);
+                // 关系写不全时document.xml引用的图片无效，由MakeDocx报告失败
+                throw;
             }
         }
 
@@ -373,6 +378,7 @@ namespace smokeRpt
             }
             catch (Exception e)
             {
+                MessageBox.Show(e.Message);
                 return false;
             }
         }
@@ -449,6 +455,7 @@ namespace smokeRpt
             }
             catch (Exception e)
             {
+                MessageBox.Show(e.Message);
             }
         }
 
@@ -503,6 +510,7 @@ namespace smokeRpt
             }
             catch (Exception e)
             {
+                MessageBox.Show(e.Message);
                 return false;
             }
         }
@@ -593,6 +601,7 @@ namespace smokeRpt
             }
             catch (Exception e)
             {
+                MessageBox.Show(e.Message);
                 return false;
             }
         }
@@ -946,6 +955,7 @@ namespace smokeRpt
             }
             catch (Exception e)
             {
+                MessageBox.Show(e.Message);
                 return null;
             }
         }
@@ -975,6 +985,7 @@ namespace smokeRpt
             }
             catch (Exception e)
             {
+                MessageBox.Show(e.Message);
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.IO.Compression;
+using System.Windows.Forms;
 using System.Xml;
 using smokeRpt;
 using Xunit;
@@ -83,6 +84,26 @@ namespace PublicExportApp.Tests
             string docx = NewFile(".docx");
             Assert.True(tj.MakeDocx(Input(xml), docx));
             return Document(docx);
+        }
+
+        // closes each message box that a report shows, as OK does, so that a test goes on instead of waiting for a click
+        static void Answering(Action run)
+        {
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 200;
+                timer.Tick += delegate
+                {
+                    foreach (Form form in Application.OpenForms)
+                        if (form.Modal)
+                        {
+                            form.Close();
+                            break;
+                        }
+                };
+                timer.Start();
+                run();
+            }
         }
 
         static int Count(string text, string part)
@@ -191,6 +212,7 @@ namespace PublicExportApp.Tests
     <PART_2_2 mj='600' jsfl='18000' sjfl='21600'/>
     <refugeFloor bn_mj='600' bn_dwmjfl='30'><DoorItem h='2.1' w='1.5' doorCount='2'/></refugeFloor>
   </FY_Item>
+  <FY_Item xtname='JY-6' Type='0' tj_fyxtxxjs='1'/>
   <FY_Item xtname='JY-4' Type='3' tj_fyxtxxjs='1'><refugeFloor bn_mj='300' bn_dwmjfl='25'/></FY_Item>
   <FY_Item xtname='JY-5' Type='4' tj_fyxtxxjs='1' rl_xtjsfl='19440'><refugeFloorAnterRoom bnzdqs_kxqsssmzdmj='5.4' bnzdqs_mddmfs='1.0'/></FY_Item>
   <PY_Item xtname='PY-1' sysType='1' tj_pyxtxxjs='1' jx_xtjspyl='125000' jx_xtsjpyl='150000'>
@@ -328,14 +350,35 @@ namespace PublicExportApp.Tests
             string docx = NewFile(".docx");
             RptFcudc fcu = new RptFcudc();
             fcu.path = Dir + "\\Template\\";
-            Assert.False(fcu.MakeDocx(input, docx));
             RptMssRPU rpu = new RptMssRPU();
             rpu.path = Dir + "\\Template\\";
-            Assert.False(rpu.MakeDocx(input, docx));
             RptHdy hdy = new RptHdy();
             hdy.path = Dir + "\\Rpt\\hdy\\";
-            Assert.False(hdy.MakeDocx(input, docx));
+            Answering(() =>
+            {
+                Assert.False(fcu.MakeDocx(input, docx));
+                Assert.False(rpu.MakeDocx(input, docx));
+                Assert.False(hdy.MakeDocx(input, docx));
+            });
             Assert.False(File.Exists(docx));
+        }
+
+        [Fact]
+        public void ReportObjectMakesASecondReport()
+        {
+            RptFcudc fcu = new RptFcudc();
+            fcu.path = Dir + "\\Template\\";
+            RptMssRPU rpu = new RptMssRPU();
+            rpu.path = Dir + "\\Template\\";
+            string xml = "<MSS><PrintToWordString szText='Again'/></MSS>";
+            Answering(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.True(fcu.MakeDocx(Input(xml), NewFile(".docx")));
+                    Assert.True(rpu.MakeDocx(Input(xml), NewFile(".docx")));
+                }
+            });
         }
     }
 }

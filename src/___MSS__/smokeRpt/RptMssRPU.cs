@@ -46,6 +46,9 @@ namespace smokeRpt
             try
             {
                 _Pictures.Clear();
+                aligns.Clear();
+                m_FontStyleMap.Clear();
+                _PicSizes.Clear();
                 string szXMLTemplate = path + "\\_template\\template.xml";
                 if (!File.Exists(szXMLTemplate))
                 {
@@ -106,8 +109,9 @@ namespace smokeRpt
                 
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
                 return false;
             }
         }
@@ -220,7 +224,8 @@ namespace smokeRpt
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message);
+                // 关系写不全时document.xml引用的图片无效，由MakeDocx报告失败
+                throw;
             }
         }
 
@@ -239,8 +244,9 @@ namespace smokeRpt
                 PrintToWordString(stream, szText, m_FontStyleMap[stlye]);//把<PrintToWordString>节点的数据转为f文件流
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
                 return false;
             }
         }
@@ -358,8 +364,9 @@ namespace smokeRpt
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
                 return;
             }
         }
@@ -427,8 +434,9 @@ namespace smokeRpt
                 AppendString(stream, szTable);
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
                 return false;
             }
         }
@@ -617,6 +625,7 @@ namespace smokeRpt
                     Bitmap bmp = new Bitmap(szFile);
                     float w = bmp.Width;
                     float h = bmp.Height;
+                    bmp.Dispose();
                     int cx = _PicSizes[Type].cx;
                     int cy = _PicSizes[Type].cy;
                     int dispCX = cx, dispCY = cy;
@@ -649,8 +658,9 @@ namespace smokeRpt
                 }
                 return null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
                 return null;
             }
         }
@@ -672,8 +682,9 @@ namespace smokeRpt
                     AppendString(stream, _picture, kw);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
     }

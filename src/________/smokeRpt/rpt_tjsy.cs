@@ -364,7 +364,6 @@ namespace smokeRpt
                     if (node != null)
                     {
                         count++;
-                        break;
                     }
                 }
                 if (count == 0) return false;
@@ -423,7 +422,6 @@ namespace smokeRpt
                     if (node != null)
                     {
                         count++;
-                        break;
                     }
                 }
                 if (count == 0) return false;
@@ -468,7 +466,6 @@ namespace smokeRpt
                     if (node != null)
                     {
                         count++;
-                        break;
                     }
                 }
                 if (count == 0) return false;
@@ -520,7 +517,6 @@ namespace smokeRpt
                     if (GetAttributeI(sysnode, "sysType", 0) == 1)
                     {
                         count++;
-                        break;
                     }
                 }
                 if (count == 0) return false;
@@ -736,7 +732,6 @@ namespace smokeRpt
                     if (GetAttributeI(sysnode, "sysType", 0) == 0)
                     {
                         count++;
-                        break;
                     }
                 }
                 if (count == 0) return false;
@@ -788,11 +783,8 @@ namespace smokeRpt
                         if (node != null)
                         {
                             count++;
-                            break;
                         }
                     }
-                    if (count > 0)
-                        break;
                 }
                 if (count == 0) return false;
                 m_ProgressForm.AppendSteeps(count);
@@ -908,7 +900,7 @@ namespace smokeRpt
                 {
                     AppendH5(stream, "（一）已知条件");
                     AppendString(stream, _PARTER_TABLE_HEAD2);
-                    XmlNodeList doorItems = atNode.SelectNodes("DoorItem");
+                    XmlNodeList doorItems = atNode != null ? atNode.SelectNodes("DoorItem") : new XmlDocument().ChildNodes;   // 缺少该节点时没有门
                     paramerlist.Clear();
                     int param_idx = 1;
                     switch (type)
@@ -1000,12 +992,12 @@ namespace smokeRpt
                                 formal = string.Format("{0}+{1}", GetAttribute(atNode, "rl_L1", ""), GetAttribute(atNode, "rl_L2", ""));
                                 values.Add("Lj_formal", formal);
                                 values.Add("Lj_value", GetAttribute(atNode, "rl_Lj", ""));
-                                double Lj = double.Parse(GetAttribute(atNode, "rl_Lj", ""));
-                                double Lj1 = double.Parse(GetAttribute(atNode, "rl_gfxdz", "0"));
+                                double Lj = XAPI.xs2d(GetAttribute(atNode, "rl_Lj", ""));
+                                double Lj1 = XAPI.xs2d(GetAttribute(atNode, "rl_gfxdz", "0"));
                                 double Lj2 = Lj > Lj1 ? Lj : Lj1;
                                 values.Add("Lj1", GetAttribute(atNode, "rl_gfxdz", "-"));
                                 values.Add("Lj", Lj2.ToString());
-                                double aq_double = double.Parse(GetAttribute(sysNode, "rl_aqxs", ""));
+                                double aq_double = XAPI.xs2d(GetAttribute(sysNode, "rl_aqxs", ""));
                                 double aq_value = Lj2 * aq_double;
                                 values.Add("Ljsj", aq_value.ToString());
                             }
@@ -1043,7 +1035,6 @@ namespace smokeRpt
                     if (GetAttributeI(node, "tj_fyxtxxjs", 0) == 1)
                     {
                         count++;
-                        break;
                     }
                 }
                 if (count == 0)
@@ -1212,8 +1203,8 @@ namespace smokeRpt
                             {
                                 case 0:
                                     {
-                                        double Z = double.Parse(GetAttribute(yylNode, "zdc_z", ""));
-                                        double Z1 = double.Parse(GetAttribute(yylNode, "zdc_Z1", ""));
+                                        double Z = XAPI.xs2d(GetAttribute(yylNode, "zdc_z", ""));
+                                        double Z1 = XAPI.xs2d(GetAttribute(yylNode, "zdc_Z1", ""));
                                         values.Add("Qc", GetAttribute(yylNode, "zdc_Qc", ""));
                                         values.Add("Z", GetAttribute(yylNode, "zdc_z", ""));
                                         values.Add("mp", GetAttribute(yylNode, "zdc_mp", ""));
@@ -1339,7 +1330,6 @@ namespace smokeRpt
                     if (GetAttributeI(node, "tj_pyxtxxjs", 0) == 1)
                     {
                         count++;
-                        break;
                     }
                 }
                 if (count == 0)

@@ -129,8 +129,9 @@ namespace smokeRpt
 				this.Items = this.Prjxml.SelectSingleNode("/HDY-SMOKE").ChildNodes;
 				result = true;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MessageBox.Show(ex.Message);
 				result = false;
 			}
 			return result;
@@ -365,7 +366,7 @@ namespace smokeRpt
 					strTitle = this.GetTemplate(this.table_title_row, this.TableTitleHeightMap[type].ToString(), "@HEIGHT@");
 					foreach (int key in colW.Keys)
 					{
-						if (key > titles.Count)
+						if (key >= titles.Count)
 						{
 							MessageBox.Show(string.Format("xml中的报表头重无{0}列名称", key));
 						}
