@@ -1,21 +1,12 @@
 using System;
-using System.Collections;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Linq;
-using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using ICSharpCode.SharpZipLib.Zip;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using System.Linq;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.Generic;
-using System.Collections;
 
 namespace smokeRpt
 {
@@ -55,7 +46,6 @@ namespace smokeRpt
 		public string path = (Application.StartupPath + "\\Rpt\\hdy\\");
 		private bool InitValue()
 		{
-			bool result;
 			try
 			{
 				this.TableTitleHeightMap.Clear();
@@ -67,8 +57,7 @@ namespace smokeRpt
 				if (!File.Exists(text))
 				{
 					MessageBox.Show("缺少文件：" + text);
-					result = false;
-					return result;
+					return false;
 				}
 				string text2 = File.ReadAllText(text);
 				this._MAIN_TITLE = base.XMID(text2, "MAIN_TITLE");
@@ -99,8 +88,7 @@ namespace smokeRpt
 				if (!File.Exists(text))
 				{
 					MessageBox.Show("缺少文件：" + text);
-					result = false;
-					return result;
+					return false;
 				}
 				text2 = File.ReadAllText(text);
 				this.Datalist_Table = base.XMID(text2, "Datalist_Table");
@@ -111,30 +99,27 @@ namespace smokeRpt
 				this.parameter_type_row = base.XMID(text2, "parameter_type_row");
 				this.parameter_p = base.XMID(text2, "parameter_p");
 				this.parameter_row = base.XMID(text2, "parameter_row");
-				result = true;
+				return true;
 			}
 			catch (Exception ee)
 			{
 				MessageBox.Show(ee.Message);
-				result = false;
+				return false;
 			}
-			return result;
 		}
 		private bool ReadPrj(string prjpath)
 		{
-			bool result;
 			try
 			{
 				this.Prjxml.Load(prjpath);
 				this.Items = this.Prjxml.SelectSingleNode("/HDY-SMOKE").ChildNodes;
-				result = true;
+				return true;
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
-				result = false;
+				return false;
 			}
-			return result;
 		}
 		public bool MakeDocx(string prjpath, string rptPath = "")
 		{
@@ -142,10 +127,9 @@ namespace smokeRpt
 			{
 				File.Delete(rptPath);
 			}
-			bool result;
 			if (!this.InitValue() || !this.ReadPrj(prjpath))
 			{
-				result = false;
+				return false;
 			}
 			else
 			{
@@ -163,13 +147,11 @@ namespace smokeRpt
 						RptBase.DeleteFolder1(this._docxDir);
 					}
 					FileAsssit.UnZipFile(this.path + "\\_rpt.docx", this._docxDir);
-					string strContent = string.Empty;
 					string documentpath = this._docxDir + "\\word\\document.xml";
 					File.Copy(this.path + "_template\\document.xml", documentpath, true);
 					using (FileStream stream = File.OpenWrite(documentpath))
 					{
 						stream.Position = stream.Length;
-						string contents = string.Empty;
 						bool bHeader = base.GetAttributeI(this.Prjxml.SelectSingleNode("/HDY-SMOKE"), "header", 1) == 1;
 						bDelete = (base.GetAttributeI(this.Prjxml.SelectSingleNode("/HDY-SMOKE"), "deleteDir", 1) == 1);
 						if (!bHeader)
@@ -178,38 +160,21 @@ namespace smokeRpt
 						}
 						this.m_ProgressForm.AddOneSteep("数据收集");
 						this.m_ProgressForm.InitMaxValue(this.Items.Count);
-						IEnumerator enumerator = this.Items.GetEnumerator();
-						try
+						foreach (XmlNode node in this.Items)
 						{
-							while (enumerator.MoveNext())
+							switch (node.Name)
 							{
-								XmlNode node = (XmlNode)enumerator.Current;
-								string name = node.Name;
-								if (name != null)
-								{
-									switch (name)
-									{
-										case "Title":
-											this.AppendTitle(this.GetAttribute(node, "value", ""), stream);
-											break;
-										case "NewReport":
-											this.NewReport(node, stream);
-											break;
-										case "outputCriterion":
-											this.outputCriterion(node, stream);
-											break;
-									}
-								}
-								this.m_ProgressForm.AddOneSteep("");
+								case "Title":
+									this.AppendTitle(this.GetAttribute(node, "value", ""), stream);
+									break;
+								case "NewReport":
+									this.NewReport(node, stream);
+									break;
+								case "outputCriterion":
+									this.outputCriterion(node, stream);
+									break;
 							}
-						}
-						finally
-						{
-							IDisposable disposable = enumerator as IDisposable;
-							if (disposable != null)
-							{
-								disposable.Dispose();
-							}
+							this.m_ProgressForm.AddOneSteep("");
 						}
 						if (!this.m_bPageRotate)
 						{
@@ -231,8 +196,7 @@ namespace smokeRpt
 						RptBase.DeleteFolder1(this._docxDir);
 						File.Delete(prjpath);
 					}
-					result = true;
-                    return result;
+					return true;
 				}
 				catch (Exception ex)
 				{
@@ -246,22 +210,16 @@ namespace smokeRpt
 					}
 					this.m_ProgressForm.Finish();
 					MessageBox.Show(ex.Message);
-					result = false;
+					return false;
 				}
 			}
-			return result;
 		}
 		private string SplitValueToTemp(string temp, string value)
 		{
 			value = value.Replace("&#xA;", "\n");
 			string ret = string.Empty;
-			string[] array = value.Split(new char[]
+			foreach (string strValue in value.Split('\n'))
 			{
-				'\n'
-			});
-			for (int i = 0; i < array.Length; i++)
-			{
-				string strValue = array[i];
 				if (strValue != string.Empty)
 				{
 					ret += this.GetTemplate(temp, strValue, "@VALUE@");
@@ -295,75 +253,51 @@ namespace smokeRpt
 		}
 		public string AppendtblGrid(List<double> colpres, List<int> colidx, ref Dictionary<int, int> colW)
 		{
-			string result;
 			try
 			{
 				string ret = "<w:tblGrid>";
 				int DocW = this.m_bPageRotate ? this.PageWidthH : this.PageWidthZ;
 				double SumW = 0.0;
-				int i = 0;
-				while (i < colpres.Count)
+				for (int i = 0; i < colpres.Count; i++)
 				{
 					if (colidx.Contains(i))
 					{
-						double pre = colpres[i];
-						SumW += pre;
+						SumW += colpres[i];
 					}
-					i++;
 				}
-				i = 0;
-				while (i < colpres.Count)
+				for (int i = 0; i < colpres.Count; i++)
 				{
 					if (colidx.Contains(i))
 					{
-						double pre2 = colpres[i];
-						int width = (int)((double)DocW * (pre2 / SumW));
+						int width = (int)(DocW * (colpres[i] / SumW));
 						ret += string.Format("<w:gridCol w:w=\"{0}\"/>", width);
-						colW.Add(i, (int)((double)width * 0.33));
+						colW.Add(i, (int)(width * 0.33));
 					}
-					i++;
 				}
 				ret += "</w:tblGrid>";
-				result = ret;
+				return ret;
 			}
 			catch (Exception)
 			{
-				result = string.Empty;
+				return string.Empty;
 			}
-			return result;
 		}
 		private string AppendTableTitle(XmlNode node, string type, Dictionary<int, int> colW)
 		{
-			string result;
 			try
 			{
 				if (!this.TableTitleHeightMap.ContainsKey(type))
 				{
-					result = string.Empty;
+					return string.Empty;
 				}
 				else
 				{
 					List<string> titles = new List<string>();
-					XmlNodeList nodelist = node.SelectNodes("TableTitle");
-					IEnumerator enumerator = nodelist.GetEnumerator();
-					try
+					foreach (XmlNode subNode in node.SelectNodes("TableTitle"))
 					{
-						while (enumerator.MoveNext())
-						{
-							XmlNode subNode = (XmlNode)enumerator.Current;
-							titles.Add(this.GetAttribute(subNode, "value", ""));
-						}
+						titles.Add(this.GetAttribute(subNode, "value", ""));
 					}
-					finally
-					{
-						IDisposable disposable = enumerator as IDisposable;
-						if (disposable != null)
-						{
-							disposable.Dispose();
-						}
-					}
-					string strTitle = string.Empty;
-					strTitle = this.GetTemplate(this.table_title_row, this.TableTitleHeightMap[type].ToString(), "@HEIGHT@");
+					string strTitle = this.GetTemplate(this.table_title_row, this.TableTitleHeightMap[type].ToString(), "@HEIGHT@");
 					foreach (int key in colW.Keys)
 					{
 						if (key >= titles.Count)
@@ -374,14 +308,13 @@ namespace smokeRpt
 						strTitle += this.GetTemplate(this.table_title_col, TitleColParameter, "@VALUE@", colW[key].ToString(), "@WIDTH@");
 					}
 					strTitle += "</w:tr>";
-					result = strTitle;
+					return strTitle;
 				}
 			}
 			catch (Exception)
 			{
-				result = string.Empty;
+				return string.Empty;
 			}
-			return result;
 		}
 		private void AppendTablew(FileStream stream, XmlNode node, string type, Dictionary<int, Dictionary<int, string>> colvalues, List<int> colidx)
 		{
@@ -392,17 +325,15 @@ namespace smokeRpt
 				bool bAutoW = false;
 				List<int> mergecols = new List<int>();
 				Dictionary<int, int> colW = new Dictionary<int, int>();
-				string layW = (!bAutoW) ? "dxa" : "auto";
 				string fixW = bAutoW ? "<w:tblLayout w:type=\"fixed\"/>" : "";
 				this.AppendString(stream, this.GetTemplate(this.table_head, fixW, "@autofix@"));
-				string key = type;
-				if (key != null)
+				if (type != null)
 				{
-					if (!(key == "Prevention"))
+					if (!(type == "Prevention"))
 					{
-						if (!(key == "Mechanical"))
+						if (!(type == "Mechanical"))
 						{
-							if (key == "Natural")
+							if (type == "Natural")
 							{
 								this.AppendString(stream, this.AppendtblGrid(this.Natural_cols, colidx, ref colW));
 							}
@@ -496,7 +427,6 @@ namespace smokeRpt
 				bool bAutoW = false;
 				List<int> mergecols = new List<int>();
 				Dictionary<int, int> colW = new Dictionary<int, int>();
-				string layW = (!bAutoW) ? "dxa" : "auto";
 				string fixW = bAutoW ? "<w:tblLayout w:type=\"fixed\"/>" : "";
 				this.AppendString(stream, this.GetTemplate(this.table_head, fixW, "@autofix@"));
 				mergecols.Add(0);
@@ -545,7 +475,7 @@ namespace smokeRpt
 							foreach (Dictionary<int, string> rowvalue in rowTable)
 							{
 								this.AppendString(stream, this.GetTemplate(this.table_title_row, "308", "@HEIGHT@"));
-								groupname = rowvalue[10];
+								groupname = rowvalue[groupidx];
 								pyzl = rowvalue[11];
 								pytj = rowvalue[12];
 								aqxs = rowvalue[13];
@@ -561,7 +491,7 @@ namespace smokeRpt
 											{
 												if (qfCount > 1)
 												{
-													if (rowTable == subRowGroupTable.First<KeyValuePair<string, List<Dictionary<int, string>>>>().Value && rowvalue == rowTable.First<Dictionary<int, string>>())
+													if (rowTable == subRowGroupTable.First().Value && rowvalue == rowTable.First())
 													{
 														mergeinfo = "<w:vMerge w:val=\"restart\"/>";
 													}
@@ -575,7 +505,7 @@ namespace smokeRpt
 											else
 											{
 												mergeinfo = string.Empty;
-												if (mergecols.Contains(key) && rowvalue.Values.Count<string>() > 1)
+												if (mergecols.Contains(key) && rowvalue.Values.Count() > 1)
 												{
 													if (rowvalue == rowTable[0])
 													{
@@ -631,30 +561,17 @@ namespace smokeRpt
 					Dictionary<string, string> temp = new Dictionary<string, string>();
 					if (File.Exists(tempxml))
 					{
-						IEnumerator enumerator = node.ChildNodes.GetEnumerator();
-						try
+						foreach (XmlNode subNode in node.ChildNodes)
 						{
-							while (enumerator.MoveNext())
+							if (subNode.Name == "SetParamS" || subNode.Name == "SetParamI" || subNode.Name == "SetParamD")
 							{
-								XmlNode subNode = (XmlNode)enumerator.Current;
-								if (subNode.Name == "SetParamS" || subNode.Name == "SetParamI" || subNode.Name == "SetParamD")
+								string strParam = this.GetAttribute(subNode, "ParamName", "");
+								string strValue = this.GetAttribute(subNode, "value", "");
+								if (strParam == "strIntro")
 								{
-									string strParam = this.GetAttribute(subNode, "ParamName", "");
-									string strValue = this.GetAttribute(subNode, "value", "");
-									if (strParam == "strIntro")
-									{
-										strValue = this.SplitValueToTemp(this.project_info_p, strValue);
-									}
-									temp.Add(strParam, strValue);
+									strValue = this.SplitValueToTemp(this.project_info_p, strValue);
 								}
-							}
-						}
-						finally
-						{
-							IDisposable disposable = enumerator as IDisposable;
-							if (disposable != null)
-							{
-								disposable.Dispose();
+								temp.Add(strParam, strValue);
 							}
 						}
 						this.AppendXML(stream, tempxml, temp);
@@ -663,54 +580,40 @@ namespace smokeRpt
 					{
 						Dictionary<int, Dictionary<int, string>> dicDataSet = new Dictionary<int, Dictionary<int, string>>();
 						List<int> colidx = new List<int>();
-						IEnumerator enumerator = node.ChildNodes.GetEnumerator();
-						try
+						foreach (XmlNode subNode in node.ChildNodes)
 						{
-							while (enumerator.MoveNext())
+							if (subNode.Name == "SetDataSetS" || subNode.Name == "SetDataSetI" || subNode.Name == "SetDataSetD")
 							{
-								XmlNode subNode = (XmlNode)enumerator.Current;
-								if (subNode.Name == "SetDataSetS" || subNode.Name == "SetDataSetI" || subNode.Name == "SetDataSetD")
+								int rowIndex = this.GetAttributeI(subNode, "row", 0);
+								int colIndex = this.GetAttributeI(subNode, "col", 0);
+								string strValue2 = this.GetAttribute(subNode, "value", "");
+								if (!dicDataSet.ContainsKey(rowIndex))
 								{
-									int rowIndex = this.GetAttributeI(subNode, "row", 0);
-									int colIndex = this.GetAttributeI(subNode, "col", 0);
-									string strValue2 = this.GetAttribute(subNode, "value", "");
-									if (!dicDataSet.ContainsKey(rowIndex))
-									{
-										dicDataSet.Add(rowIndex, new Dictionary<int, string>());
-									}
-									if (!dicDataSet[rowIndex].ContainsKey(colIndex))
-									{
-										dicDataSet[rowIndex].Add(colIndex, strValue2);
-									}
-									if (!colidx.Contains(colIndex))
-									{
-										colidx.Add(colIndex);
-									}
+									dicDataSet.Add(rowIndex, new Dictionary<int, string>());
 								}
-							}
-						}
-						finally
-						{
-							IDisposable disposable = enumerator as IDisposable;
-							if (disposable != null)
-							{
-								disposable.Dispose();
+								if (!dicDataSet[rowIndex].ContainsKey(colIndex))
+								{
+									dicDataSet[rowIndex].Add(colIndex, strValue2);
+								}
+								if (!colidx.Contains(colIndex))
+								{
+									colidx.Add(colIndex);
+								}
 							}
 						}
 						if (dicDataSet.Count != 0)
 						{
-							string key = strX;
-							if (key != null)
+							if (strX != null)
 							{
-								if (key == "Prevention" || key == "Mechanical" || key == "Natural")
+								if (strX == "Prevention" || strX == "Mechanical" || strX == "Natural")
 								{
 									this.AppendTablew(stream, node, strX, dicDataSet, colidx);
 								}
-								else if (key == "SystemDivision")
+								else if (strX == "SystemDivision")
 								{
 									this.AppendTablewSystemDivision(stream, node, strX, dicDataSet, colidx);
 								}
-								else if (key == "Datalist")
+								else if (strX == "Datalist")
 								{
 									this.AppendTitle(this.GetAttribute(node.SelectSingleNode("SetParamS"), "value", ""), stream);
 									string[] row = new string[]
@@ -722,39 +625,35 @@ namespace smokeRpt
 										string.Empty
 									};
 									this.AppendString(stream, this.Datalist_Table);
-									using (Dictionary<int, Dictionary<int, string>>.KeyCollection.Enumerator enumerator2 = dicDataSet.Keys.GetEnumerator())
+									foreach (int key2 in dicDataSet.Keys)
 									{
-										while (enumerator2.MoveNext())
+										string[] nRow = new string[]
 										{
-											int key2 = enumerator2.Current;
-											string[] nRow = new string[]
+											string.Empty,
+											string.Empty,
+											string.Empty,
+											string.Empty,
+											string.Empty
+										};
+										for (int i = 0; i < 5; i++)
+										{
+											nRow[i] = dicDataSet[key2][i];
+											if ((i == 0 || i == 4) && row[i] != nRow[i])
 											{
-												string.Empty,
-												string.Empty,
-												string.Empty,
-												string.Empty,
-												string.Empty
-											};
-											for (int i = 0; i < 5; i++)
-											{
-												nRow[i] = dicDataSet[key2][i];
-												if ((i == 0 || i == 4) && row[i] != nRow[i])
-												{
-													row[i] = nRow[i];
-													string strValue3 = this.SplitValueToTemp((i == 0) ? this.system_msg_p : this.system_info_p, nRow[i]);
-													this.AppendString(stream, this.GetTemplate((i == 0) ? this.SYSTEM_NAME_ROW : this.SYSTEM_INFO, strValue3, "@VALUE@"));
-												}
-												if (i == 1 && row[i] != nRow[i])
-												{
-													row[i] = nRow[i];
-													this.AppendString(stream, this.GetTemplate(this.parameter_type_row, nRow[i], "@VALUE@"));
-												}
+												row[i] = nRow[i];
+												string strValue3 = this.SplitValueToTemp((i == 0) ? this.system_msg_p : this.system_info_p, nRow[i]);
+												this.AppendString(stream, this.GetTemplate((i == 0) ? this.SYSTEM_NAME_ROW : this.SYSTEM_INFO, strValue3, "@VALUE@"));
 											}
-											temp.Clear();
-											temp.Add("nIndex", nRow[3]);
-											temp.Add("VALUE", this.SplitValueToTemp(this.parameter_p, nRow[2]));
-											this.AppendString(stream, this.GetTemplate(this.parameter_row, temp));
+											if (i == 1 && row[i] != nRow[i])
+											{
+												row[i] = nRow[i];
+												this.AppendString(stream, this.GetTemplate(this.parameter_type_row, nRow[i], "@VALUE@"));
+											}
 										}
+										temp.Clear();
+										temp.Add("nIndex", nRow[3]);
+										temp.Add("VALUE", this.SplitValueToTemp(this.parameter_p, nRow[2]));
+										this.AppendString(stream, this.GetTemplate(this.parameter_row, temp));
 									}
 									this.AppendString(stream, "</w:tbl>");
 								}
