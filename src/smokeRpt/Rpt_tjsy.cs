@@ -140,7 +140,7 @@ namespace smokeRpt
         {
             if (!InitValue() || !ReadPrj(prjpath))
                 return false;
-            bool bfealse = true;
+            bool bDelete = true;
             m_ProgressForm.Show();
             try
             {
@@ -154,15 +154,12 @@ namespace smokeRpt
                     DeleteFolder1(_docxDir);
                 CopyDir(path + "\\_rpt_base", _docxDir);
 
-                String outputFilePath = string.Empty;
                 String documentFile = _docxDir + "\\word\\document.xml";
-                File.Copy(path + "_template\\document.xml", documentFile, true);
-                string head = _docxDir;
                 File.Copy(path + "_template\\document.xml", documentFile, true);
                 m_ProgressForm.AddOneSteep("数据收集");
                 using (FileStream stream = File.OpenWrite(documentFile))
                 {
-                    bfealse = GetAttributeI(Prjxml.SelectSingleNode("/HDY-SMOKE"), "deleteDir", 1) == 1;
+                    bDelete = GetAttributeI(Prjxml.SelectSingleNode("/HDY-SMOKE"), "deleteDir", 1) == 1;
                     stream.Position = stream.Length;
                     int idx = 1;
                     AppendH1(stream);
@@ -256,7 +253,7 @@ namespace smokeRpt
                         File.Delete(rptPath);
                     FileAsssit.ZipFile(_docxDir, rptPath);
                 }
-                if (bfealse && Directory.Exists(_docxDir))
+                if (bDelete && Directory.Exists(_docxDir))
                 {
                     DeleteFolder1(_docxDir);
                     File.Delete(prjpath);
@@ -266,7 +263,7 @@ namespace smokeRpt
             }
             catch (Exception ex)
             {
-                if (bfealse && Directory.Exists(_docxDir))
+                if (bDelete && Directory.Exists(_docxDir))
                 {
                     DeleteFolder1(_docxDir);
                     if (File.Exists(prjpath))
@@ -526,14 +523,11 @@ namespace smokeRpt
                 string tableHead = string.Empty,
                        head = string.Empty,
                        value = string.Empty,
+                       tail = string.Empty,
                        head2 = string.Empty,
                        value2 = string.Empty,
-                       value3 = string.Empty,
-                       value4 = String.Empty;
+                       value3 = String.Empty;
                 string fileText = string.Empty;
-                head = string.Empty;
-                value = string.Empty;
-                head2 = string.Empty;
                 if (!File.Exists(templateFilepath))
                 {
                     return false;
@@ -542,16 +536,15 @@ namespace smokeRpt
                 tableHead = XMID(fileText, "TABLE_HEAD");
                 head = XMID(fileText, "HEAD");
                 value = XMID(fileText, "VALUE");
-                head2 = XMID(fileText, "FOOT");
-                value2 = XMID(fileText, "HEAD2");
-                value3 = XMID(fileText, "VALUE2");
-                value4 = XMID(fileText, "VALUE3");
-                String value5 = XMID(fileText, "VALUE4");
+                tail = XMID(fileText, "FOOT");
+                head2 = XMID(fileText, "HEAD2");
+                value2 = XMID(fileText, "VALUE2");
+                value3 = XMID(fileText, "VALUE3");
+                String value4 = XMID(fileText, "VALUE4");
 
                 // 表头
                 AppendString(stream, tableHead);
                 // 插入行
-                int count_sys = 0;
                 foreach (XmlNode sysnode in Data_PY)
                 {
                     if (GetAttributeI(sysnode, "sysType", 0) == 1)
@@ -561,25 +554,25 @@ namespace smokeRpt
                         if (fqnodes.Count > 0)
                         {
                             values.Clear();
-                            bool bisCunChuKu = false;
+                            bool bIsQiCheKu = false;
                             foreach (XmlNode fqNode in fqnodes)
                             {
                                 String jzcs_str = GetAttribute(fqNode, "jzcs_s", "");
                                 if (jzcs_str == "汽车库")
                                 {
-                                    bisCunChuKu = true;
+                                    bIsQiCheKu = true;
                                     break;
                                 }
                             }
 
                             values.Add("xtname", GetAttribute(sysnode, "xtname", ""));
-                            if (bisCunChuKu)
+                            if (bIsQiCheKu)
                             {
                                 AppendString(stream, head, values);
                             }
                             else
                             {
-                                AppendString(stream, value2, values);
+                                AppendString(stream, head2, values);
                             }
                             // 防烟分区
                             foreach (XmlNode fqNode in fqnodes)
@@ -596,23 +589,22 @@ namespace smokeRpt
                                 values.Add("mincyc", GetAttribute(fqNode, "minCYC", ""));
                                 values.Add("jspyl", GetAttribute(fqNode, "fqPyl", ""));
                                 values.Add("gfpyl", GetAttribute(fqNode, "jx_xdpyl", ""));
-                                values.Add("value4", bisCunChuKu ? value5 : string.Empty);
-                                values.Add("gridSpan", bisCunChuKu ? string.Empty : "<w:gridSpan w:val=\"2\"/>");
+                                values.Add("value4", bIsQiCheKu ? value4 : string.Empty);
+                                values.Add("gridSpan", bIsQiCheKu ? string.Empty : "<w:gridSpan w:val=\"2\"/>");
                                 AppendString(stream, value, values);
                             }
                             values.Clear();
                             values.Add("xtjspyl", GetAttribute(sysnode, "jx_xtjspyl", ""));
                             values.Add("xisjpyl", GetAttribute(sysnode, "jx_xtsjpyl", ""));
-                            if (!bisCunChuKu)
+                            if (!bIsQiCheKu)
                             {
+                                AppendString(stream, value2, values);
                                 AppendString(stream, value3, values);
-                                AppendString(stream, value4, values);
                             }
-                            count_sys++;
                         }
                     }
                 }
-                AppendString(stream, head2);
+                AppendString(stream, tail);
                 return true;
             }
             catch (Exception)
@@ -640,12 +632,8 @@ namespace smokeRpt
                 string head = string.Empty,
                        tail = string.Empty,
                        value = string.Empty,
-                       head1 = string.Empty;
+                       head2 = string.Empty;
                 string fileText = string.Empty;
-                head = string.Empty;
-                value = string.Empty;
-                tail = string.Empty;
-                head1 = string.Empty;
                 if (!File.Exists(templateFilepath))
                 {
                     return false;
@@ -654,7 +642,7 @@ namespace smokeRpt
                 head = XMID(fileText, "HEAD");
                 value = XMID(fileText, "VALUE");
                 tail = XMID(fileText, "FOOT");
-                head1 = XMID(fileText, "HEAD2");
+                head2 = XMID(fileText, "HEAD2");
                 int count_sys = 0;
                 foreach (XmlNode sysnode in Data_PY)
                 {
@@ -671,7 +659,7 @@ namespace smokeRpt
                             }
                             else
                             {
-                                AppendString(stream, head1, values);
+                                AppendString(stream, head2, values);
                             }
                             foreach (XmlNode fqNode in sysnodes)
                             {
@@ -1345,11 +1333,7 @@ namespace smokeRpt
                 AppendH2(stream, "第四部分 建筑排烟系统具体计算");
                 foreach (XmlNode node in Data_PY)
                 {
-                    if (GetAttributeI(node, "tj_pyxtxxjs", 0) != 1)
-                    {
-
-                    }
-                    else
+                    if (GetAttributeI(node, "tj_pyxtxxjs", 0) == 1)
                     {
                         m_ProgressForm.AddOneSteep();
                         AppendH4(stream, "系统名称：" + GetAttribute(node, "xtname", ""));
