@@ -93,12 +93,12 @@ namespace smokeRpt
         }
 
         // nCol列等宽
-        protected string ApptblGrid(int pageWidth, int nCol, ref int weight)
+        protected string ApptblGrid(int pageWidth, int nCol, ref int cellWidth)
         {
-            weight = nCol > 0 ? pageWidth / nCol : pageWidth;
+            cellWidth = nCol > 0 ? pageWidth / nCol : pageWidth;
             string grid = "<w:tblGrid>";
             for (int i = 0; i < nCol; i++)
-                grid += string.Format("<w:gridCol w:w=\"{0}\"/>", weight);
+                grid += string.Format("<w:gridCol w:w=\"{0}\"/>", cellWidth);
             return grid + "</w:tblGrid>";
         }
 

@@ -16,8 +16,6 @@ namespace smokeRpt
         private double _PageWidth = 8690;
         public string path = Application.StartupPath + "\\Template\\";
         public MSS_TYPE Type = MSS_TYPE.VERSION_FCU;
-        public string _docxPath = string.Empty;     // 输出路径
-        private string _docxDir = string.Empty;     // 输出工作目录
         public XmlNodeList Projects = null;    // XML表头
         public XmlNodeList Items = null;    // xml内容
         private List<XPicture> _Pictures = new List<XPicture>();
@@ -58,7 +56,6 @@ namespace smokeRpt
 
 
         private string _CELL_PIC = string.Empty;              // 嵌套图片
-        private int time = 0;
 
         // 设置初始值
         private bool InitValue()
@@ -204,8 +201,6 @@ namespace smokeRpt
                 else
                     RptBase.CopyDir(path + "\\_rpt_base", _docxDir);
 
-                String szMode = string.Empty;
-
                 // document.xml 路径
                 String documentxmlpath = _docxDir + "\\word\\document.xml";
 
@@ -220,8 +215,6 @@ namespace smokeRpt
                 try
                 {
                     stream.Position = stream.Length;
-
-                    string log = string.Empty;
 
                     m_ProgressForm.InitMaxValue(Items.Count);
 
@@ -344,7 +337,7 @@ namespace smokeRpt
 
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // 关系写不全时document.xml引用的图片无效，由MakeDocx报告失败
                 throw;
@@ -470,18 +463,18 @@ namespace smokeRpt
                 // 表格的行数
                 int nRow = GetAttributeI(tableNode, "nRow", 0);
 
-                XmlNode mathNode = tableNode.SelectSingleNode("AutoFit");
+                XmlNode autoFitNode = tableNode.SelectSingleNode("AutoFit");
 
-                string autofix = mathNode != null ? "auto" : "dxa";
-                string fixefix = mathNode != null ? "" : "<w:tblLayout w:type=\"fixed\"/>";
+                string autofix = autoFitNode != null ? "auto" : "dxa";
+                string autofixtag = autoFitNode != null ? "" : "<w:tblLayout w:type=\"fixed\"/>";
 
 
-                String xml = "<w:tbl>" + GetTemplate(_tblPr, fixefix, "@autofix@", string.Empty, "@lines@");
+                String xml = "<w:tbl>" + GetTemplate(_tblPr, autofixtag, "@autofix@", string.Empty, "@lines@");
 
                 // 单元格宽度
-                int weight = 0;
+                int cellWidth = 0;
 
-                xml += ApptblGrid((int)_PageWidth, nCol, ref weight);
+                xml += ApptblGrid((int)_PageWidth, nCol, ref cellWidth);
 
 
                 Dictionary<int, Dictionary<int, XCell>> cells = new Dictionary<int, Dictionary<int, XCell>>();
@@ -496,7 +489,7 @@ namespace smokeRpt
                     {
                         XCell cell = rowDic[nC];
                         String szCell = string.Empty;
-                        SetCellValue(ref szCell, cell, weight, autofix);
+                        SetCellValue(ref szCell, cell, cellWidth, autofix);
 
                         xml += szCell;
 
@@ -527,7 +520,7 @@ namespace smokeRpt
                 // 表格的行数
                 int nRow = GetAttributeI(tableNode, "nRow", 0);
 
-                XmlNode mathNode = tableNode.SelectSingleNode("AutoFit");
+                XmlNode autoFitNode = tableNode.SelectSingleNode("AutoFit");
                 String tlbAlign = GetAttribute(tableNode, "align", string.Empty);
 
 
@@ -537,12 +530,12 @@ namespace smokeRpt
                 if (tblWidth > 0)
                     tableWidth = _PageWidth * tblWidth * 0.01;
 
-                string autofix = mathNode != null ? "auto" : "dxa";
-                string fixefix = mathNode != null ? "" : "<w:tblLayout w:type=\"fixed\"/>";
+                string autofix = autoFitNode != null ? "auto" : "dxa";
+                string autofixtag = autoFitNode != null ? "" : "<w:tblLayout w:type=\"fixed\"/>";
 
                 Dictionary<int, double> colsize = new Dictionary<int, double>();
 
-                double totleColSiza = 0;
+                double totalColSize = 0;
                 for (int i = 0; ; i++)
                 {
                     String key = string.Format("colsize{0}", i);
@@ -551,7 +544,7 @@ namespace smokeRpt
 
                     if (colWidth == 0)
                         break;
-                    totleColSiza += colWidth;
+                    totalColSize += colWidth;
                     colsize.Add(i, colWidth);
                 }
 
@@ -566,11 +559,11 @@ namespace smokeRpt
                 {
                     double newWidth = colsize[c];
 
-                    int width = (int)(tableWidth * (newWidth / totleColSiza));
+                    int width = (int)(tableWidth * (newWidth / totalColSize));
                     finalcolsize[c] = width;
                 }
 
-                String xml = "<w:tbl>" + GetTemplate(_tblPr, fixefix, "@autofix@", string.Empty, "@lines@");
+                String xml = "<w:tbl>" + GetTemplate(_tblPr, autofixtag, "@autofix@", string.Empty, "@lines@");
 
                 // 更表格宽度
                 xml += ApptblGrid(finalcolsize);
@@ -647,7 +640,7 @@ namespace smokeRpt
             {
                 return cells[r][c].text;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return string.Empty;
             }
@@ -657,7 +650,7 @@ namespace smokeRpt
         {
             try
             {
-                string restult = template;
+                string result = template;
 
                 Dictionary<string, string> map = new Dictionary<string, string>();
                 if (template == _COPY_TABLE_CELL_6_4)
@@ -715,13 +708,13 @@ namespace smokeRpt
                 {
                     MessageBox.Show("no template :" + template);
                 }
-                restult = GetTemplate(template, map);
+                result = GetTemplate(template, map);
 
                 row++;
 
-                return restult;
+                return result;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return string.Empty;
             }
@@ -890,7 +883,7 @@ namespace smokeRpt
             try
             {
                 // 图片类型
-                PIC_TYPE szMode = (PIC_TYPE)(GetAttributeI(node, "type", 0));
+                PIC_TYPE picType = (PIC_TYPE)GetAttributeI(node, "type", 0);
 
                 double h = GetAttributeD(node, "nHeight", 0) * 0.01;
                 double w = GetAttributeD(node, "nWidth", 0) * 0.01;
@@ -907,25 +900,25 @@ namespace smokeRpt
                 _image.Dispose();
 
                 // 获取定制的大小
-                int totleX = _PicSizes[szMode].cx;
-                int totleY = _PicSizes[szMode].cy;
+                int totalX = _PicSizes[picType].cx;
+                int totalY = _PicSizes[picType].cy;
 
 
                 // 设置图片大小
-                int finalX = totleX;
-                int finalY = totleY;
+                int finalX = totalX;
+                int finalY = totalY;
 
                 // 按照宽度比例缩放
                 double rate = 1;
                 if (xSize > 0)
-                    rate = totleX / xSize;
+                    rate = totalX / xSize;
 
                 // 在按照比例缩放 之后 如果y 还是大于整体大小， 按照整体大小缩放
                 if (ySize > 0)
                 {
-                    if (ySize * rate > totleY)
+                    if (ySize * rate > totalY)
                     {
-                        rate = totleY / ySize;
+                        rate = totalY / ySize;
                         finalX = (int)(xSize * rate);
                     }
                     else

@@ -13,8 +13,6 @@ namespace smokeRpt
     {
         public string path = Application.StartupPath+"\\Template\\";
         public MSS_TYPE Type = MSS_TYPE.VERSION_FCU;
-        public string _docxPath = string.Empty;
-        string _docxDir = string.Empty;
         public XmlNodeList Items = null;
         List<XPicture> _Pictures = new List<XPicture>();
         Dictionary<int, string> aligns = new Dictionary<int, string>();
@@ -222,7 +220,7 @@ namespace smokeRpt
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // 关系写不全时document.xml引用的图片无效，由MakeDocx报告失败
                 throw;
@@ -234,14 +232,14 @@ namespace smokeRpt
         {
             try
             {
-                string stlye = GetAttribute(node, "szStyle", "正文,TEXT");//"标题 1,TITLE 1"
+                string style = GetAttribute(node, "szStyle", "正文,TEXT");//"标题 1,TITLE 1"
                 string szText = GetAttribute(node, "szText", "").Replace("\n",string.Empty);
-                if (!m_FontStyleMap.ContainsKey(stlye))
+                if (!m_FontStyleMap.ContainsKey(style))
                 {
-                    MessageBox.Show("no font style:" + stlye);
+                    MessageBox.Show("no font style:" + style);
                     return false;
                 }
-                PrintToWordString(stream, szText, m_FontStyleMap[stlye]);//把<PrintToWordString>节点的数据转为f文件流
+                PrintToWordString(stream, szText, m_FontStyleMap[style]);//把<PrintToWordString>节点的数据转为f文件流
                 return true;
             }
             catch (Exception ex)
@@ -256,7 +254,7 @@ namespace smokeRpt
             colWidth = new Dictionary<int, int>();
             try
             {
-                double szTalbe = 0;
+                double totalWidth = 0;
                 Dictionary<int, double> list = new Dictionary<int, double>();
                 XmlNodeList nodes = tableNode.ChildNodes;
                 foreach (XmlNode node in nodes)
@@ -265,7 +263,7 @@ namespace smokeRpt
                     {
                         double nWidth = GetAttributeD(node, "width", 0);
                         int nIdx = GetAttributeI(node, "nCol", 0);
-                        szTalbe += nWidth;
+                        totalWidth += nWidth;
                         list.Add(nIdx, nWidth);
                     }
                     if (node.Name == "PrintToTableText"||node.Name == "PrintToTablePic")
@@ -351,7 +349,7 @@ namespace smokeRpt
                     foreach (int n in list.Keys)
                     {
                         double wth = list[n];
-                        int w = (int)(_PageWidth * (wth / szTalbe));
+                        int w = (int)(_PageWidth * (wth / totalWidth));
                         colWidth.Add(n, w);
                     }
 
@@ -388,7 +386,7 @@ namespace smokeRpt
                 Dictionary<int, int> colWidth = null;
                 GetTableCells(tableNode, nCol, nRow, ref cells, out colWidth);//取到colWidth得知道每一列的宽度content
 
-                string lines = string.Empty; ;
+                string lines = string.Empty;
 
                 if (tableName == "SCHEDULE OF PACKAGED 1" || tableName == "SCHEDULE OF PACKAGED 2")
                 {
@@ -614,20 +612,16 @@ namespace smokeRpt
         {
             try
             {
-                PIC_TYPE Type = (PIC_TYPE)GetAttributeI(node, "type", 0);
+                PIC_TYPE picType = (PIC_TYPE)GetAttributeI(node, "type", 0);
                 string szFile = GetAttribute(node, "szFile", "");
-                if (!File.Exists(szFile))
-                {
-
-                }
-                else
+                if (File.Exists(szFile))
                 {
                     Bitmap bmp = new Bitmap(szFile);
                     float w = bmp.Width;
                     float h = bmp.Height;
                     bmp.Dispose();
-                    int cx = _PicSizes[Type].cx;
-                    int cy = _PicSizes[Type].cy;
+                    int cx = _PicSizes[picType].cx;
+                    int cy = _PicSizes[picType].cy;
                     int dispCX = cx, dispCY = cy;
                     double zoomrate = 1f;
                     if (w > 0)
