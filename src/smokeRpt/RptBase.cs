@@ -158,7 +158,7 @@ namespace smokeRpt
         }
 
         // 删除目录及其中所有内容
-        public static void DeleteFolder1(string dir)
+        public static void DeleteFolder(string dir)
         {
             if (Directory.Exists(dir))
                 Directory.Delete(dir, true);

@@ -193,7 +193,7 @@ namespace smokeRpt
                 }
                 _docxDir = Path.GetDirectoryName(_docxPath) + "\\" + Path.GetFileNameWithoutExtension(_docxPath);
                 if (Directory.Exists(_docxDir))
-                    RptBase.DeleteFolder1(_docxDir);
+                    RptBase.DeleteFolder(_docxDir);
 
                 // 解压缩docx
                 if (File.Exists(path + "\\_rpt.docx"))
@@ -282,7 +282,7 @@ namespace smokeRpt
 
                 // 删除临时文件
                 if (Directory.Exists(_docxDir))
-                    RptBase.DeleteFolder1(_docxDir);
+                    RptBase.DeleteFolder(_docxDir);
 
                 m_ProgressForm.Finish();
                 return true;

@@ -144,7 +144,7 @@ namespace smokeRpt
 					this._docxDir = Path.GetDirectoryName(this._docxPath) + "\\" + Path.GetFileNameWithoutExtension(this._docxPath);
 					if (Directory.Exists(this._docxDir))
 					{
-						RptBase.DeleteFolder1(this._docxDir);
+						RptBase.DeleteFolder(this._docxDir);
 					}
 					FileAsssit.UnZipFile(this.path + "\\_rpt.docx", this._docxDir);
 					string documentpath = this._docxDir + "\\word\\document.xml";
@@ -193,7 +193,7 @@ namespace smokeRpt
 					FileAsssit.ZipFile(this._docxDir, this._docxPath);
 					if (bDelete && Directory.Exists(this._docxDir))
 					{
-						RptBase.DeleteFolder1(this._docxDir);
+						RptBase.DeleteFolder(this._docxDir);
 						File.Delete(prjpath);
 					}
 					return true;
@@ -202,7 +202,7 @@ namespace smokeRpt
 				{
 					if (bDelete && Directory.Exists(this._docxDir))
 					{
-						RptBase.DeleteFolder1(this._docxDir);
+						RptBase.DeleteFolder(this._docxDir);
 						if (File.Exists(prjpath))
 						{
 							File.Delete(prjpath);

@@ -132,7 +132,7 @@ namespace smokeRpt
                 //word解压缩后存放的文件夹，document.xml等资源皆在此
                 _docxDir = Path.GetDirectoryName(_docxPath) + "\\" + Path.GetFileNameWithoutExtension(_docxPath);
                 if (Directory.Exists(_docxDir))
-                    DeleteFolder1(_docxDir);//删除当前目录以及子目录
+                    DeleteFolder(_docxDir);//删除当前目录以及子目录
                 CopyDir(path + "\\_rpt_base", _docxDir);//复制Word文件夹
 
                 string szDocPath = _docxDir + "\\word\\document.xml";//document.xml为Word的主体
@@ -185,7 +185,7 @@ namespace smokeRpt
                 FileAsssit.ZipFile(_docxDir, _docxPath);
                 m_ProgressForm.AddOneSteep("");
                 if (Directory.Exists(_docxDir))
-                    DeleteFolder1(_docxDir);
+                    DeleteFolder(_docxDir);
                 m_ProgressForm.Finish();
                 return true;
             }

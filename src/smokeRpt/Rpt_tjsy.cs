@@ -151,7 +151,7 @@ namespace smokeRpt
                 }
                 _docxDir = Path.GetDirectoryName(_docxPath) + "\\" + Path.GetFileNameWithoutExtension(_docxPath);
                 if (Directory.Exists(_docxDir))
-                    DeleteFolder1(_docxDir);
+                    DeleteFolder(_docxDir);
                 CopyDir(path + "\\_rpt_base", _docxDir);
 
                 String documentFile = _docxDir + "\\word\\document.xml";
@@ -255,7 +255,7 @@ namespace smokeRpt
                 }
                 if (bDelete && Directory.Exists(_docxDir))
                 {
-                    DeleteFolder1(_docxDir);
+                    DeleteFolder(_docxDir);
                     File.Delete(prjpath);
                 }
                 m_ProgressForm.Finish();
@@ -265,7 +265,7 @@ namespace smokeRpt
             {
                 if (bDelete && Directory.Exists(_docxDir))
                 {
-                    DeleteFolder1(_docxDir);
+                    DeleteFolder(_docxDir);
                     if (File.Exists(prjpath))
                         File.Delete(prjpath);
                 }
